@@ -52,14 +52,14 @@ public class GameManager : MonoBehaviour
         timertxt.text = countdown.ToString();
 
         timepassed = PlayerPrefs.GetFloat("timepassed");
-        actiontime = PlayerPrefs.GetFloat("actiontime");
+        actiontime = PlayerPrefs.GetFloat("actiontime", actiontime);
         score = PlayerPrefs.GetInt("score");
         highscore = PlayerPrefs.GetInt("highscore");
-        countdown = PlayerPrefs.GetFloat("text");
-        penality = PlayerPrefs.GetFloat("penality");
-        timereward = PlayerPrefs.GetFloat("reward");
+        countdown = PlayerPrefs.GetFloat("text", countdown);
+        penality = PlayerPrefs.GetFloat("penality", penality);
+        timereward = PlayerPrefs.GetFloat("reward", timereward);
         coinCollected = PlayerPrefs.GetInt("coin");
-        dash = PlayerPrefs.GetInt("dash");
+        dash = PlayerPrefs.GetInt("dash", dash);
         timeAdd.gameObject.SetActive(true);
         GOmenu.SetActive(false);
         highnotify.SetActive(false);
