@@ -263,6 +263,7 @@ public static class Host
     {
         objects.ToList().ForEach(g => g.Kill());
         invokes.Clear();
+        Input.held.Clear();
         PlayerPrefs.DeleteAll();
         Time.time = 0;
         Time.timeScale = 1;
