@@ -45,19 +45,18 @@ public static class Example
 
     static string Act(string[] w)
     {
-        switch (w[0])
+        switch (w.FirstOrDefault())
         {
             case "wait":
                 for (int i = (int)Math.Round(float.Parse(w[1]) / Frame); i > 0; i--) Host.Step(Frame);
                 return "";
-            case "hold": Input.held.Add(Key(w[1])); Input.down.Add(Key(w[1])); break;
-            case "release": Input.held.Remove(Key(w[1])); break;
-            case "press":
+            case "hold": case "press":
                 Input.held.Add(Key(w[1]));
                 Input.down.Add(Key(w[1]));
                 Host.Step(Frame);
-                Input.held.Remove(Key(w[1]));
+                if (w[0] == "press") Input.held.Remove(Key(w[1]));
                 return "";
+            case "release": Input.held.Remove(Key(w[1])); break;
             case "touch": case "leave": case "land": case "lift":
                 GameObject a = Find(w[1]), b = Find(w[2]);
                 var body = a.GetComponent<Rigidbody2D>();
