@@ -1,7 +1,6 @@
 // Stand-in for Unity's UI and event system, not Unity's code: only the members that src/ calls,
 // and what the host's pointer needs (the selected Selectable, whether one is highlighted).
 using System;
-using System.Linq;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
