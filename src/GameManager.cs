@@ -101,7 +101,7 @@ public class GameManager : MonoBehaviour
             score = 0;
             coinCollected = 0;
         }
-        if (countdown <= 0f )
+        if (countdown <= 0f && !InPause)
         {
             GameOver();
         }

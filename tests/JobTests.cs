@@ -163,7 +163,8 @@ public class JobTests
         var s = Run("wait 29.1");
         Assert.Contains("timeAdd +15s (hidden)", s);
         Assert.Contains("highnotify New high score! (hidden) | GOmenu Game over |", s);
-        Assert.Contains("sounds GameOver", s);
+        Assert.Contains("sounds GameOver x1", s);
+        Assert.DoesNotContain("sounds", Play("wait 1"));
         Assert.Equal(0, Time.timeScale);
     }
 
