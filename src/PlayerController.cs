@@ -43,9 +43,9 @@ public class PlayerController : MonoBehaviour
         {
             if(Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
             {
-                float timeFiddle = Time.time - lastClickTimeLeft;
+                float timeSinceLastClick = Time.time - lastClickTimeLeft;
 
-                if (timeFiddle <= DClickTimeLeft && gm.dash > 0)
+                if (timeSinceLastClick <= DClickTimeLeft && gm.dash > 0)
                 {
                     direction = 1;
                     Instantiate(effect, transform.position, Quaternion.identity);
@@ -62,9 +62,9 @@ public class PlayerController : MonoBehaviour
             }
             else if (Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
             {
-                float timeFiddle = Time.time - lastClickTimeRight;
+                float timeSinceLastClick = Time.time - lastClickTimeRight;
 
-                if (timeFiddle <= DClickTimeRight && gm.dash > 0)
+                if (timeSinceLastClick <= DClickTimeRight && gm.dash > 0)
                 {
                     direction = 2;
                     Instantiate(effect, transform.position, Quaternion.identity);
@@ -94,7 +94,7 @@ public class PlayerController : MonoBehaviour
                 dashTime -= Time.deltaTime;
                 if(direction == 1)
                 {
-                    body.velocity = Vector2.left * dashSpeed;;
+                    body.velocity = Vector2.left * dashSpeed;
                 }
                 else if(direction ==2)
                 {
