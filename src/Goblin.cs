@@ -3,7 +3,7 @@ using UnityEngine;
 public class Goblin : MonoBehaviour
 {
     private Animator anim;
-    private Rigidbody2D rigidbd;
+    private Rigidbody2D body;
     public float spd=2f;
     [SerializeField] private int hp = 3;
     [SerializeField] private GameObject player;
@@ -15,7 +15,7 @@ public class Goblin : MonoBehaviour
     void Start()
     {
         anim = GetComponent<Animator>();
-        rigidbd = GetComponent<Rigidbody2D>();
+        body = GetComponent<Rigidbody2D>();
     }
 
     // Update is called once per frame
@@ -23,7 +23,7 @@ public class Goblin : MonoBehaviour
     {
         if(!isAtk)
         {
-            rigidbd.velocity = new Vector2(spd, rigidbd.velocity.y);
+            body.velocity = new Vector2(spd, body.velocity.y);
             anim.SetBool("Attack",false);
         }
         if (hp <= 0) anim.SetBool("Dead", true);
@@ -31,7 +31,7 @@ public class Goblin : MonoBehaviour
     }
     public void Check()
     {
-        transform.localScale = new Vector2(-Mathf.Sign(rigidbd.velocity.x), transform.localScale.y);
+        transform.localScale = new Vector2(-Mathf.Sign(body.velocity.x), transform.localScale.y);
         spd = -spd;
     }
     public void Dead()
