@@ -76,9 +76,9 @@ public class GameManager : MonoBehaviour
         countdown -= Time.deltaTime;
         timepassed += Time.deltaTime;
         timertxt.text = Mathf.Round(countdown).ToString();
-        scoretxt.text = Mathf.Round(score).ToString();
-        cointxt.text = Mathf.Round(coinCollected).ToString();
-        highscoretxt.text = Mathf.Round(highscore).ToString();
+        scoretxt.text = score.ToString();
+        cointxt.text = coinCollected.ToString();
+        highscoretxt.text = highscore.ToString();
 
         PlayerPrefs.SetFloat("actiontime", actiontime);
         PlayerPrefs.SetFloat("timepassed",timepassed);
@@ -112,7 +112,7 @@ public class GameManager : MonoBehaviour
         }
         if (dash>Maxdash)
         {
-            dash = Maxdash;
+            dash = 3;
         }
         for (int i = 0; i < dashIcon.Length; i++)
         {
@@ -141,8 +141,7 @@ public class GameManager : MonoBehaviour
         
         countdown += timereward;
         score = score+1;
-        string txt = "";
-        scoretxt2.text = txt+(TextScore + score.ToString("D3"));
+        scoretxt2.text = (TextScore + score.ToString("D3"));
         timeAdd.text = "+" + timereward.ToString() + "s";
         audio.WinSFX();
         if (score % 10 == 0)
