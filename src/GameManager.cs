@@ -96,7 +96,7 @@ public class GameManager : MonoBehaviour
             PlayerPrefs.DeleteKey("coin");
             PlayerPrefs.DeleteKey("dash");
             Debug.Log("PlayerPref reset");
-            dash = 3;
+            dash = Maxdash;
             countdown = 30f;
             score = 0;
             coinCollected = 0;
@@ -112,7 +112,7 @@ public class GameManager : MonoBehaviour
         }
         if (dash>Maxdash)
         {
-            dash = 3;
+            dash = Maxdash;
         }
         for (int i = 0; i < dashIcon.Length; i++)
         {
@@ -202,7 +202,7 @@ public class GameManager : MonoBehaviour
         actiontime = 45f;
         score = 0;
         coinCollected = 0;
-        dash = 3;
+        dash = Maxdash;
     }
     public void MainMenu()
     {
@@ -224,7 +224,7 @@ public class GameManager : MonoBehaviour
         actiontime = 45f;
         score = 0;
         coinCollected = 0;
-        dash = 3;
+        dash = Maxdash;
         Time.timeScale = 1f;
     }
     void DisableText()
