@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test plays typed lines into the example from a fresh start, as a user would, and reads the screen or the run.
-public class JobTests
+public class GameTests
 {
     static GameManager Gm => GameManager.instance;
     static GameObject Get(string name) => Host.objects.First(g => g.name == name);
